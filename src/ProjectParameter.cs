@@ -54,8 +54,12 @@ namespace Zenvavan.Service
         {
             this.Doc = doc;
             this._sharedFilePath = sharedFilePath;
-            // The same ordering applies as in the default constructor: capture the user's file,
-            // switch to the given path, then open it.
+            if (!System.IO.File.Exists(this._sharedFilePath))
+            {
+                System.IO.File.Create(this._sharedFilePath).Close();
+            }
+            // The same ordering applies as in the default constructor: create the file when it is
+            // missing, capture the user's file, switch to the given path, then open it.
             this.olddefinitionFile = this.App?.OpenSharedParameterFile();
             this.App.SharedParametersFilename = this._sharedFilePath;
             this.newdefinitionFile = this.App?.OpenSharedParameterFile();
@@ -149,7 +153,7 @@ namespace Zenvavan.Service
                 bool status = this.Doc.ParameterBindings.Insert(definition, instanceBinding, builtInParameterGroup);
                 // The user's file is restored here before returning. The finally block then
                 // restores it again, so the restoration also happens on the exception path.
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
 
                 return status;
             }
@@ -163,7 +167,7 @@ namespace Zenvavan.Service
             {
                 // This runs on every exit path, so a Set call never leaves the add-in's file
                 // active for the user.
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
 
@@ -194,7 +198,7 @@ namespace Zenvavan.Service
                 Autodesk.Revit.DB.InstanceBinding instanceBinding = this.App.Create.NewInstanceBinding(categorySet);
 
                 bool status = this.Doc.ParameterBindings.Insert(definition, instanceBinding, builtInParameterGroup);
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
 
                 return status;
             }
@@ -206,7 +210,7 @@ namespace Zenvavan.Service
             }
             finally
             {
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
 
@@ -238,7 +242,7 @@ namespace Zenvavan.Service
                 Autodesk.Revit.DB.InstanceBinding instanceBinding = this.App.Create.NewInstanceBinding(categorySet);
 
                 bool status = this.Doc.ParameterBindings.Insert(definition, instanceBinding, builtInParameterGroup);
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
 
                 return status;
             }
@@ -250,7 +254,7 @@ namespace Zenvavan.Service
             }
             finally
             {
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
 
@@ -281,7 +285,7 @@ namespace Zenvavan.Service
                 Autodesk.Revit.DB.InstanceBinding instanceBinding = this.App.Create.NewInstanceBinding(categorySet);
 
                 bool status = this.Doc.ParameterBindings.Insert(definition, instanceBinding, builtInParameterGroup);
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
 
                 return status;
             }
@@ -293,7 +297,7 @@ namespace Zenvavan.Service
             }
             finally
             {
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
 
@@ -324,7 +328,7 @@ namespace Zenvavan.Service
                 Autodesk.Revit.DB.InstanceBinding instanceBinding = this.App.Create.NewInstanceBinding(categorySet);
 
                 bool status = this.Doc.ParameterBindings.Insert(definition, instanceBinding, builtInParameterGroup);
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
 
                 return status;
             }
@@ -336,7 +340,7 @@ namespace Zenvavan.Service
             }
             finally
             {
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
 
@@ -368,7 +372,7 @@ namespace Zenvavan.Service
                 Autodesk.Revit.DB.InstanceBinding instanceBinding = this.App.Create.NewInstanceBinding(categorySet);
 
                 bool status = this.Doc.ParameterBindings.Insert(definition, instanceBinding, builtInParameterGroup);
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
 
                 return status;
             }
@@ -380,7 +384,7 @@ namespace Zenvavan.Service
             }
             finally
             {
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
 
@@ -437,7 +441,7 @@ namespace Zenvavan.Service
             }
             finally
             {
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
 
@@ -486,7 +490,7 @@ namespace Zenvavan.Service
             }
             finally
             {
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
 
@@ -531,7 +535,7 @@ namespace Zenvavan.Service
             }
             finally
             {
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
 
@@ -578,7 +582,7 @@ namespace Zenvavan.Service
             }
             finally
             {
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
 
@@ -625,7 +629,7 @@ namespace Zenvavan.Service
             }
             finally
             {
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
 
@@ -672,7 +676,7 @@ namespace Zenvavan.Service
             }
             finally
             {
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
 
@@ -721,7 +725,7 @@ namespace Zenvavan.Service
             }
             finally
             {
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
 
@@ -767,7 +771,7 @@ namespace Zenvavan.Service
             }
             finally
             {
-                this.App.SharedParametersFilename = this.olddefinitionFile.Filename;
+                this.App.SharedParametersFilename = this.olddefinitionFile?.Filename;
             }
         }
     }

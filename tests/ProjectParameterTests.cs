@@ -56,6 +56,9 @@ namespace Zenvavan.Service.Tests
             var projectParameter = new ProjectParameter(this.doc, this.addinFile, groupName);
             Assert.True(projectParameter.SetProjectStringParameter("Maker", "Who made it", BuiltInCategory.OST_Doors, BuiltInParameterGroup.PG_TEXT));
             Assert.NotNull(this.Read(this.addinFile, expectedGroup, "Maker"));
+            string newFile = Path.Combine(this.folder, "New.txt");
+            Assert.True(new ProjectParameter(this.doc, newFile, groupName).SetProjectStringParameter("Finish", "Surface", BuiltInCategory.OST_Walls, BuiltInParameterGroup.PG_TEXT));
+            Assert.NotNull(this.Read(newFile, expectedGroup, "Finish"));
         }
 
         [Fact]
@@ -154,6 +157,10 @@ namespace Zenvavan.Service.Tests
             Assert.Equal(this.userFile, this.app.SharedParametersFilename);
             Assert.False(projectParameter.SetProjectNumberParameter("Weight", "tips", BuiltInCategory.INVALID, BuiltInParameterGroup.PG_DATA));
             Assert.Empty(this.doc.ParameterBindings);
+            this.app.SharedParametersFilename = null;
+            Assert.True(this.Named().SetProjectNumberParameter("Weight", "tips", BuiltInCategory.OST_Walls, BuiltInParameterGroup.PG_DATA));
+            Assert.True(this.Named().SetProjectStringParameter("Code", Guid.NewGuid(), true, true, BuiltInCategory.OST_Walls));
+            Assert.Null(this.app.SharedParametersFilename);
         }
 
         [Fact]

@@ -73,14 +73,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<Category> categories = new List<Category>();
 
-        public int Size
-        {
-            get
-            {
-                return this.categories.Count;
-            }
-        }
-
         /// <summary>
         /// Adds the category and returns true, or returns false when the set holds it already.
         /// </summary>

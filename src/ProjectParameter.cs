@@ -33,8 +33,7 @@ namespace Zenvavan.Service
             // handed to the application and opened.
             if (!System.IO.File.Exists(this._sharedFilePath))
             {
-                System.IO.FileStream fs = System.IO.File.Create(_sharedFilePath);
-                fs.Close();
+                System.IO.File.Create(this._sharedFilePath).Close();
             }
             // The old file must be captured before the filename is changed. After the switch,
             // OpenSharedParameterFile returns only the add-in's file, and the user's path could

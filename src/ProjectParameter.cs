@@ -422,13 +422,11 @@ namespace Zenvavan.Service
                     Autodesk.Revit.DB.Category category = this.Doc.Settings.Categories.get_Item(buildInCategoryId);
                     categorySet.Insert(category);
                 }
-                // A type binding is created here, even though the variable is named
-                // instanceBinding.
-                Autodesk.Revit.DB.TypeBinding instanceBinding = this.App.Create.NewTypeBinding(categorySet);
+                Autodesk.Revit.DB.TypeBinding typeBinding = this.App.Create.NewTypeBinding(categorySet);
 
                 // Unlike the single-category overloads, no restoration happens before the return.
                 // The restoration is left entirely to the finally block.
-                var status = this.Doc.ParameterBindings.Insert(definition, instanceBinding, builtInParameterGroup);
+                var status = this.Doc.ParameterBindings.Insert(definition, typeBinding, builtInParameterGroup);
 
                 return status;
             }

@@ -59,9 +59,9 @@ namespace Zenvavan.Service
             }
             // The same ordering applies as in the default constructor: create the file when it is
             // missing, capture the user's file, switch to the given path, then open it.
-            this.olddefinitionFile = this.App?.OpenSharedParameterFile();
+            this.olddefinitionFile = this.App.OpenSharedParameterFile();
             this.App.SharedParametersFilename = this._sharedFilePath;
-            this.newdefinitionFile = this.App?.OpenSharedParameterFile();
+            this.newdefinitionFile = this.App.OpenSharedParameterFile();
             // A null or empty group name falls back to the same group used by the default
             // constructor, so both constructors can share definitions.
             this.groupName = string.IsNullOrEmpty(groupName) ? "AddinsGroup" : groupName;
